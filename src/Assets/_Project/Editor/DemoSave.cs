@@ -25,14 +25,14 @@ public class DemoSave : MonoBehaviour
     }
 
     private void SaveModeToFile(GameMode mode) { //function to save gamemode data
-        SaveSystem.SaveToBinaryFile<GameMode>(savePath, mode);
+        SaveSystem.SaveToBinaryFile<GameMode>(savePath, mode, append: false);
     }
 
     public GameMode GetDemoMode() {
         if (savePath == null) {
             savePath = Application.persistentDataPath + "/DemoModeData.bin";
         }
-        GameMode savedMode = SaveSystem.LoadFromBinaryFile<GameMode>(savePath);
+        GameMode savedMode = SaveSystem.LoadFromBinaryFile<GameMode>(savePath, 0);
         if(savedMode != null) {
             return savedMode;
         }

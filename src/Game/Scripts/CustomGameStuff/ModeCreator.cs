@@ -176,6 +176,7 @@ public class ModeCreator : MonoBehaviour
                 SpawnMode = 0;
                 SpawnMode |= afterCheck.isOn ? 1 : 0;
                 SpawnMode |= untilCheck.isOn ? 2 : 0;
+                SpawnMode |= probCheck.isOn ? 4 : 0;
                 Every = (!string.IsNullOrEmpty(everyField.text)) ? int.Parse(everyField.text) : Every;
                 After = (!string.IsNullOrEmpty(afterField.text)) ? int.Parse(afterField.text) : After;
                 tAfter = afterDD.value;
