@@ -114,6 +114,10 @@ public static class Scenes
 
         // The mode creator, with every control it names
         ModeCreator mc = Ui.Node("Mode Creator", canvas).AddComponent<ModeCreator>();
+        // Its serialized values, as the fields below show them
+        mc.numLives = 1;
+        mc.numBullets = 10;
+        mc.prob = 1;
         Watch(mc.gameObject);
         Transform c = mc.transform;
         mc.modeNameField = Ui.Field("Mode Name", c, "", s => mc.SetAllGeneralProperties());

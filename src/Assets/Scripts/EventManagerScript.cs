@@ -262,6 +262,7 @@ public class EventManagerScript : MonoBehaviour
             }
             
 
+            UpdateScoreUI();
             saveSystem.SetSaveData(highScore, bestTimeScore);
 
             WinUI.SetActive(true);

@@ -7,13 +7,12 @@ using NLayer;
 namespace UnityEngine.Networking
 {
     // Reads the file at url (a path or a file:// URI) at once when sent
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public string url;
         public DownloadHandler downloadHandler;
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError => false;
         public string error { get; private set; }
 
         public UnityWebRequest(string url)
@@ -42,10 +41,6 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation Send()
         {
             return SendWebRequest();
-        }
-
-        public void Dispose()
-        {
         }
     }
 

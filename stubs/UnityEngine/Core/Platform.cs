@@ -62,20 +62,13 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Load().ContainsKey(key);
         public static void DeleteKey(string key) => Store(key, null);
-        public static void Save() { }
 
         public static string GetString(string key, string defaultValue = "")
         {
             return Load().TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Load().TryGetValue(key, out object v) && v is long n ? (int)n : defaultValue;
-        }
-
         public static void SetString(string key, string value) => Store(key, value ?? "");
-        public static void SetInt(string key, int value) => Store(key, (long)value);
     }
 
     // Fields as Unity serializes them: public ones and [SerializeField] ones, no properties
@@ -109,11 +102,9 @@ namespace UnityEngine
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
-            return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+            return obj == null ? "" : JsonConvert.SerializeObject(obj, settings);
         }
 
         public static T FromJson<T>(string json)

@@ -38,11 +38,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
-        }
-
         void Set(int input, bool notify)
         {
             if (options.Count == 0)

@@ -38,8 +38,6 @@ namespace UnityEngine.EventSystems
         {
             this.eventSystem = eventSystem;
         }
-
-        public GameObject selectedObject => eventSystem?.currentSelectedGameObject;
     }
 
     public class AxisEventData : BaseEventData
@@ -68,7 +66,6 @@ namespace UnityEngine.EventSystems
         bool selecting;
 
         public GameObject currentSelectedGameObject => selected;
-        public bool alreadySelecting => selecting;
 
         void OnEnable()
         {

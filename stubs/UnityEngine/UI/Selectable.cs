@@ -200,11 +200,6 @@ namespace UnityEngine.UI
             set { Set(value); }
         }
 
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
         void Set(float input, bool notify = true)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
@@ -217,19 +212,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
         }
 
-        // Left and right step the value where no neighbour is set that way
-        public override void OnMove(AxisEventData eventData)
-        {
-            MoveDirection dir = eventData.moveDir;
-            bool horizontal = dir == MoveDirection.Left || dir == MoveDirection.Right;
-            if (!horizontal || !IsActive() || !IsInteractable() || Neighbour(dir) != null)
-            {
-                base.OnMove(eventData);
-                return;
-            }
-            float step = m_WholeNumbers ? 1 : (m_MaxValue - m_MinValue) * 0.1f;
-            Set(m_Value + (dir == MoveDirection.Right ? step : -step));
-        }
     }
 
     public class Scrollbar : Selectable

@@ -174,6 +174,7 @@ public class EnemyPool : MonoBehaviour
                         }
                             
                     }
+                    copy[index] = fullTypeMax[index];
                     copy.CopyTo(typeMax, 0);
                 }
                 

@@ -19,6 +19,7 @@ public class AutoScroll : MonoBehaviour
 
     public void Scroll()
     {
+        len = dropdown.options.Count - 1;
         int index = GetSelectedOptionIndex();
         float div = (float)index / len;
         
