@@ -13,7 +13,7 @@ public static class Commands
     static readonly Dictionary<GameObject, bool> open = new Dictionary<GameObject, bool>();
     static int logged;
 
-    public const string Help = "press|hold|release PATH, mouse X Y, stick PATH X Y, click NAME, type NAME TEXT, choose NAME OPTION, slide NAME VALUE, wait SECONDS, quit";
+    public const string Help = "press|hold|release PATH, mouse X Y, stick PATH X Y, click NAME, type NAME TEXT, choose NAME OPTION, slide NAME VALUE, wait SECONDS, records, quit";
 
     // Runs one line; false once the player quits
     public static bool Run(string line)
@@ -58,6 +58,9 @@ public static class Commands
             case "wait":
                 Frames(Number(rest));
                 return !Host.quitRequested;
+            case "records":
+                Records();
+                return true;
             case "quit":
                 return false;
             default:
@@ -66,6 +69,19 @@ public static class Commands
         }
         Frames(Host.frameTime);
         return !Host.quitRequested;
+    }
+
+    // The records the save system keeps, mode by mode
+    static void Records()
+    {
+        SaveSystem save = UnityEngine.Object.FindObjectOfType<SaveSystem>();
+        for (int type = 0; type < 2; type++)
+        {
+            List<GameMode> modes = type == 0 ? save.LoadAllDefaultModes() : save.LoadAllCustomModes();
+            for (int i = 0; modes != null && i < modes.Count; i++)
+                output(modes[i].name + ": high score " + save.saveData.highScoreList[type][i] + " (" + save.saveData.scoreDates[type][i]
+                    + "), best time " + save.saveData.bestTimeList[type][i] + " s (" + save.saveData.timeDates[type][i] + ")");
+        }
     }
 
     // The name is the longest run of first words that names a shown control

@@ -34,13 +34,6 @@ namespace UnityEngine
             Array.Copy(source, 0, data, start, Math.Max(0, Math.Min(source.Length, data.Length - start)));
             return true;
         }
-
-        public bool GetData(float[] target, int offsetSamples)
-        {
-            int start = offsetSamples * channels;
-            Array.Copy(data, start, target, 0, Math.Max(0, Math.Min(target.Length, data.Length - start)));
-            return true;
-        }
     }
 
     // Plays for the clip's length (plus any delay) of unscaled time
@@ -218,10 +211,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)Activator.CreateInstance(typeof(T), true);
-        }
     }
 }
 
@@ -295,6 +284,5 @@ namespace UnityEngine.Animations
 {
     public class RotationConstraint : Behaviour
     {
-        public bool constraintActive;
     }
 }

@@ -114,10 +114,5 @@ namespace UnityEditor.Events
         {
             unityEvent.persistent.Add(call);
         }
-
-        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call)
-        {
-            unityEvent.persistentVoid.Add(call);
-        }
     }
 }

@@ -524,7 +524,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0;
     }
 
     public static class Debug
@@ -535,11 +534,6 @@ namespace UnityEngine
         }
 
         public static void LogWarning(object message)
-        {
-            Log(message);
-        }
-
-        public static void LogError(object message)
         {
             Log(message);
         }

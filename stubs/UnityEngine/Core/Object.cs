@@ -231,11 +231,6 @@ namespace UnityEngine
         {
             return Host.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
-
-        public static GameObject Find(string name)
-        {
-            return Host.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
     }
 
     public class Component : Object
@@ -317,11 +312,6 @@ namespace UnityEngine
             if (routine != null)
                 routine.done = true;
         }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this);
-        }
     }
 
     public class Transform : Component, IEnumerable
@@ -344,11 +334,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return children[index];
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         }
 
         // A direct child by name, or a path of names separated by '/'
@@ -442,16 +427,6 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle)
         {
             localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulers);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            rotation = Quaternion.LookRotation(worldPosition - position);
         }
 
         public IEnumerator GetEnumerator()
