@@ -108,7 +108,8 @@ public static class Commands
 
     public static T Find<T>(string name) where T : Component
     {
-        T found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name);
+        T found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name)
+            ?? UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.GetComponentsInChildren<Text>().Any(t => t.text == name));
         if (found == null)
             throw new ArgumentException("Nothing called '" + name + "' is shown");
         return found;
