@@ -279,6 +279,22 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void CatModeCannotShootAndZombiesFireWhileTheButtonIsHeld()
+    {
+        Title();
+        Play("Cat Mode");
+        Do("mouse 1400 540", Fire, "hold <Mouse>/leftButton", "wait 0.3");
+        Assert.Empty(Bullets("PlayerPellet"));
+        Do("release <Mouse>/leftButton", "press <Keyboard>/escape", "click Main Menu", "wait 1");
+
+        // Hold to fire: a shot every interval while held, each one a bullet less
+        Play("Zombies");
+        Do("mouse 1400 540", "hold <Mouse>/leftButton", "wait 0.5", "release <Mouse>/leftButton");
+        Assert.NotEmpty(Bullets("PlayerPellet"));
+        Assert.InRange(30 - int.Parse(Hud("Rounds").Substring("Bullets: ".Length)), 3, 6);
+    }
+
+    [Fact]
     public void ShotsFlyAndVanishAtWalls()
     {
         PlayCustom(Mode("Empty", 1, -1, new int[0, 6], new float[0, 7]));
