@@ -11,7 +11,6 @@ public static class Commands
     public static Action<string> output = Console.WriteLine;
     static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
     static readonly Dictionary<GameObject, bool> open = new Dictionary<GameObject, bool>();
-    static int logged;
 
     public const string Help = "press|hold|release PATH, mouse X Y, stick PATH X Y, click NAME, type NAME TEXT, choose NAME OPTION, slide NAME VALUE, wait SECONDS, records, quit";
 
@@ -139,13 +138,9 @@ public static class Commands
         }
     }
 
-    // Texts that changed, panels opened or closed, the game's log
+    // Texts that changed, panels opened or closed (Debug.Log writes its own lines)
     public static void Report()
     {
-        logged = Math.Min(logged, Host.logs.Count);
-        foreach (string line in Host.logs.Skip(logged))
-            output("log: " + line);
-        logged = Host.logs.Count;
         foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
         {
             if (!shown.TryGetValue(t, out string before) || before != t.text)

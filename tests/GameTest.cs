@@ -60,8 +60,9 @@ public abstract class GameTest : IDisposable
         return Commands.Find<T>(name);
     }
 
+    // Shown, or written by Debug.Log
     protected bool Saw(string line)
     {
-        return seen.Contains(line);
+        return seen.Contains(line) || Host.logs.Contains(line);
     }
 }

@@ -263,7 +263,7 @@ public class ModeTests : GameTest
         Shown<InputField>("Mode Name").text = "";
         Do("click Save", "click Generate");
         Assert.Null(mc.MakeMode());
-        Assert.Contains("log: Mode Not Saved.", seen);
+        Assert.True(Saw("Mode Not Saved."));
         Assert.Null(Modes(1));
         Assert.False(Saw("[Message Box opens]"));
         Assert.Equal("ERROR!", Shown<InputField>("Share Code").text);
@@ -289,7 +289,7 @@ public class ModeTests : GameTest
         Assert.Equal(json, JsonUtility.ToJson(mc.MakeMode()));
 
         Do("type Mode Name Other", "type Share Code not a code!", "click Load");
-        Assert.Contains(seen, l => l.StartsWith("log: System.FormatException"));
+        Assert.Contains(Host.logs, l => l.StartsWith("System.FormatException"));
         Assert.Equal("Other", Shown<InputField>("Mode Name").text);
         Assert.Equal("Other", mc.MakeMode().name);
         Assert.Empty(Host.errors);

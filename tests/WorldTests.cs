@@ -321,7 +321,7 @@ public class WorldTests : GameTest
         Title();
         string folder = Path.Combine(Application.persistentDataPath, "UserAudio");
         Do("click Options", "wait 1", "click Scan");
-        Assert.True(Saw("log: Check again, please.") && Directory.Exists(folder));
+        Assert.True(Saw("Check again, please.") && Directory.Exists(folder));
 
         File.Copy(Path.Combine(AppContext.BaseDirectory, "Data", "silence.mp3"), Path.Combine(folder, "quiet.mp3"));
         Do("click Scan", "wait 0.1");
@@ -338,7 +338,7 @@ public class WorldTests : GameTest
         File.WriteAllText(Path.Combine(data, "UserAudio", "notes.mp3"), "not a song");
         Do("click Options", "wait 1", "click Scan", "wait 0.1");
         Assert.Single(Shown<ItemList>("User Audio").Toggles);
-        Assert.True(Saw("log: Null Audio"));
+        Assert.True(Saw("Null Audio"));
         Assert.Empty(Find<AudioScanner>().audioClips);
     }
 

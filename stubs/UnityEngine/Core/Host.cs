@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public static float frameTime = 0.02f;
         public static bool quitRequested;
-        public static bool echo;
         public static readonly List<string> logs = new List<string>();
         public static readonly List<Exception> errors = new List<Exception>();
         public static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
@@ -104,11 +103,11 @@ namespace UnityEngine
             return go;
         }
 
+        // Debug.Log's lines: standard output, and kept for the tests
         internal static void Log(string line)
         {
             logs.Add(line);
-            if (echo)
-                Console.WriteLine(line);
+            Console.WriteLine(line);
         }
 
         internal static void Error(Exception e)
