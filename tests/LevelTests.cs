@@ -276,6 +276,10 @@ public class LevelTests : GameTest
         Assert.True(player.gameObject.activeSelf);
         Assert.Equal(Vector3.zero, player.position);
         Assert.Equal("Bullets: 7", Hud("Rounds"));
+
+        // The prompt stays until Retry puts it away
+        Do("press <Keyboard>/escape", "wait 0.4", "click Retry");
+        Assert.False(Find<EventManagerScript>().respawnPrompt.box.activeSelf);
     }
 
     [Fact]
