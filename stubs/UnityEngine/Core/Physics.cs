@@ -118,10 +118,6 @@ namespace UnityEngine
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity)
-        {
-            return Raycast(origin, direction, out RaycastHit _, maxDistance);
-        }
 
         // The nearest box hit; boxes holding the origin are passed through
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity)
