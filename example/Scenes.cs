@@ -347,6 +347,7 @@ public static class Scenes
     static EnemyScript Enemy<T>(string name) where T : EnemyScript
     {
         GameObject go = Prefab<NavMeshAgent>(name, "Enemy", Vector3.one * 0.8f);
+        go.GetComponent<NavMeshAgent>().speed = 2;   // a player at moveSpeed 5 outruns it
         Body(go, 0.5f);
         return go.AddComponent<T>();
     }
@@ -422,7 +423,8 @@ public static class Scenes
         sm.player = player;
         sm.playerSpawnPoint = Point("Player Spawn", Vector3.zero);
         sm.enemyPool = pool;
-        sm.enemySpawnPoints = new[] { -1, 1 }.SelectMany(x => new[] { -1, 1 }.Select(z => Point("Enemy Spawn", new Vector3(x * 6.5f, 0, z * 6.5f)))).ToArray();
+        // One near each corner, on cells that no level's map covers
+        sm.enemySpawnPoints = new[] { new Vector3(4.5f, 0, 6.5f), new Vector3(-4.5f, 0, 5.5f), new Vector3(5.5f, 0, -5.5f), new Vector3(-6.5f, 0, -5.5f) }.Select(p => Point("Enemy Spawn", p)).ToArray();
         foreach (Vector3 p in new[] { new Vector3(0, 0, 6.5f), new Vector3(6.5f, 0, 0), new Vector3(0, 0, -6.5f), new Vector3(-6.5f, 0, 0) })
             Point("Waypoint", p).tag = "Waypoint";
         CameraController rig = Add<CameraController>("Camera Rig");

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,11 +32,12 @@ public class LevelTests : GameTest
         return Object.FindObjectsOfType<EnemyScript>().Where(e => e.name == prefab + "(Clone)").ToArray();
     }
 
-    // Set-up: an enemy at rest at x on the lane
+    // Set-up: an enemy at rest at x on the lane, its agent's destination there
     static T Place<T>(T enemy, float x) where T : EnemyScript
     {
         enemy.transform.position = new Vector3(x, 0, 0);
         enemy.rb.velocity = Vector3.zero;
+        enemy.agent.SetDestination(enemy.transform.position);
         return enemy;
     }
 
@@ -78,17 +80,22 @@ public class LevelTests : GameTest
     [Fact]
     public void GroupsSpawnAtSpawnPointsEveryIntervalUpToTheirCount()
     {
-        // Two enemies, one every 2 s
-        PlayCustom(Mode("Trickle", 1, 2, new int[,] { { 0, 2, 0, -1, 0, 2 } }, new float[,] { { 0, 1, 2, 0, 0, 0, 0 } }));
-        Assert.Equal(1, Counts()[0]);
-        Do("wait 1.5");
-        Assert.Equal(1, Counts()[0]);
-        Do("wait 1");
-        Assert.Equal(2, Counts()[0]);
-        Assert.All(Active("Chaser"), e => Assert.True(Mathf.Abs(Mathf.Abs(e.transform.position.x) - 6.5f) < 1.2f
-            && Mathf.Abs(Mathf.Abs(e.transform.position.z) - 6.5f) < 1.2f, "near a spawn point: " + e.transform.position));
-        Do("wait 2");
-        Assert.Equal(2, Counts()[0]);
+        // Two enemies, one every 2 s, each seen where it comes over 5 s
+        Title();
+        Find<SaveSystem>().SaveCustomMode(Mode("Trickle", 1, 2, new int[,] { { 0, 2, 0, -1, 0, 2 } }, new float[,] { { 0, 1, 2, 0, 0, 0, 0 } }));
+        Do("click Start", "wait 0.6", "click Custom Modes", "click Play");
+        Dictionary<EnemyScript, float> comes = new Dictionary<EnemyScript, float>();
+        for (int i = 0; i < 250; i++)
+        {
+            Do("wait 0.02");
+            foreach (EnemyScript e in Active("Chaser").Where(e => !comes.ContainsKey(e)))
+            {
+                comes[e] = Time.time;
+                Assert.Contains(Find<SpawnManager>().enemySpawnPoints, p => Vector3.Distance(p.position, e.transform.position) < 0.1f);
+            }
+        }
+        Assert.Equal(2, comes.Count);
+        Assert.Equal(2, comes.Values.Max() - comes.Values.Min(), 1);
     }
 
     [Fact]
@@ -186,9 +193,13 @@ public class LevelTests : GameTest
         GameMode mode = Mode("Hunt", 3, 2, types, rules, 5);
         mode.ammoRefill = 1;
         PlayCustom(mode);
+        // The chaser, behind a cover cell, goes around it to the player
         EnemyScript chaser = Place(Active("Chaser").Single(), 7);
-        Do("wait 2");
-        Assert.True(chaser.transform.position.x < 6.5f, "chases: " + chaser.transform.position);
+        GameObject cover = new GameObject("Cover", typeof(BoxCollider));
+        cover.transform.position = new Vector3(5, 0, 0);
+        cover.transform.localScale = new Vector3(1, 1, 3);
+        Do("wait 5");
+        Assert.True(chaser.transform.position.magnitude < 1.5f, "reaches the player: " + chaser.transform.position);
         Assert.Empty(Active("Shooter"));
 
         Vector3 p = chaser.transform.position;

@@ -160,7 +160,8 @@ public class ModeTests : GameTest
                 Do("release <Keyboard>/" + key);
             Do("hold <Keyboard>/" + (d.x < 0 ? "a" : "d"), "hold <Keyboard>/" + (d.z < 0 ? "s" : "w"), "wait 0.2");
         }
-        Assert.True(GameManager.winCondition);
+        Do("wait 0.1");
+        Assert.True(Saw("[Win opens]"));
         Assert.Equal(("Lives: 1", "Bullets: 10"), (Text("Lives"), Text("Rounds")));   // as the editor showed them
         SaveSystem.SaveData records = Records();
         Assert.True(EventManagerScript.timeScore > 0);

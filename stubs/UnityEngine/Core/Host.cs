@@ -31,6 +31,7 @@ namespace UnityEngine
 
         static partial void TickInput();
         static partial void ResetInput();
+        static partial void StepAgents(float dt);
         static partial void StepPhysics(float dt);
         static partial void ResetEngine();
         static partial void ResetUI();
@@ -49,6 +50,7 @@ namespace UnityEngine
             if (Time.timeScale > 0)
             {
                 Each("FixedUpdate");
+                StepAgents(Time.deltaTime);
                 StepPhysics(Time.deltaTime);
             }
             RunStarts();
