@@ -105,7 +105,7 @@ public class LevelTests : GameTest
         // mice after 1 death until 2 s (mode 3: both rules; style 0 score, 1 deaths, 2 time)
         int[,] types = { { 0, 2, 0, -1, 0, 30 }, { 1, 2, 0, -1, 0, 30 }, { 3, 2, 0, -1, 0, 30 } };
         float[,] rules = { { 3, 1, 0.25f, 2, 0, 1, 1 }, { 3, 1, 0.25f, 1, 2, 4, 0 }, { 3, 1, 0.25f, 1, 1, 2, 2 } };
-        PlayCustom(Mode("Rules", 3, 90, types, rules));
+        PlayCustom(Mode("Rules", -1, 90, types, rules));   // infinite lives: deaths are counted all the same
         Assert.Equal(new[] { 0, 0, 0 }, Counts());
 
         Do("wait 1.5");

@@ -130,10 +130,15 @@ public class ModeTests : GameTest
         Assert.Equal(new[] { 0, 0 }, Records().highScoreList[1]);
         Assert.Equal(new[] { 0, 0 }, Records().bestTimeList[1]);
 
-        // Delete the chosen one (Gamma, first after the reload) with its records
-        save.saveData.highScoreList[1][1] = 9;
+        // Edit Beta, saved twice: the reload keeps it chosen, so both saves replace it
+        Do("click Back", "wait 0.6", "choose Mode Selector Beta", "click Edit", "wait 0.1",
+            "type Mode Name Delta", "click Save", "type Mode Name Epsilon", "click Save");
+        Assert.Equal(new[] { "Gamma", "Epsilon" }, Names(1));
+
+        // Delete the chosen one (Epsilon) with its records, then the one left in its place
+        save.saveData.highScoreList[1][0] = 9;
         Do("click Delete");
-        Assert.Equal(new[] { "Beta" }, Names(1));
+        Assert.Equal(new[] { "Gamma" }, Names(1));
         Assert.Equal(new[] { 9 }, Records().highScoreList[1]);
         Assert.Equal("Deleted", Text("Message Text"));
         Do("click Delete");
@@ -293,6 +298,11 @@ public class ModeTests : GameTest
         Assert.Contains(Host.logs, l => l.StartsWith("System.FormatException"));
         Assert.Equal("Other", Shown<InputField>("Mode Name").text);
         Assert.Equal("Other", mc.MakeMode().name);
+
+        // With no mode current ("Nothing here..." under Custom Modes) the code fills the fields all the same
+        Do("click Back", "wait 0.6", "click Custom Modes", "click New Mode", "wait 0.1", "type Share Code " + code, "click Load");
+        Assert.Null(Find<SaveSystem>().currentGameMode);
+        Assert.Equal("Coded", Shown<InputField>("Mode Name").text);
         Assert.Empty(Host.errors);
     }
 

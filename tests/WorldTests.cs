@@ -102,7 +102,7 @@ public class WorldTests : GameTest
     public void ElevatorRisesWhileThePlayerIsOnItAndComesBackWhenLeft()
     {
         Title();
-        Play("One Shot");
+        Play("Cat Mode");
         Transform lift = Find<Elevator>().transform;
         // Onto the trigger at x = 3, then past it
         Do("hold <Keyboard>/d", "wait 0.4", "release <Keyboard>/d", "wait 1.2");
@@ -115,7 +115,7 @@ public class WorldTests : GameTest
     public void OpenOnlyElevatorStaysUpAndAPlayerDisabledInsideCountsAsGone()
     {
         Title();
-        Play("One Shot");
+        Play("Cat Mode");
         Elevator lift = Find<Elevator>();
         lift.openOnly = true;
         Do("hold <Keyboard>/d", "wait 1", "release <Keyboard>/d", "wait 1.2");
@@ -133,7 +133,7 @@ public class WorldTests : GameTest
     public void SkyTintSwingsBetweenItsColoursAndTheCameraFollowsThePlayer()
     {
         Title();
-        Play("One Shot");
+        Play("Cat Mode");   // mice keep away: nothing kills the player meanwhile
         List<float> reds = new List<float>();
         for (int i = 0; i < 190; i++)
         {
@@ -167,6 +167,11 @@ public class WorldTests : GameTest
         Do("click Back", "wait 1");
         Assert.Equal("Options", Sel);
         Assert.True(Saw("[Options Menu closes]"));
+
+        // A menu opened while another still fades out stays open
+        Do("click Options", "wait 0.6", "click Back", "wait 0.44", "click Controls", "wait 1");
+        Assert.True(Scenes.panels.Find(p => p.name == "Controls Menu").activeSelf);
+        Assert.Empty(Host.errors);
 
         // Another main button closes all open sub-menus at once; Edit is ignored while custom modes are off
         Do("click Start", "wait 1");

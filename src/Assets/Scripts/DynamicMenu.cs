@@ -120,6 +120,7 @@ public class MenuSystem : MonoBehaviour
     }
     private IEnumerator AnimateOpen(GameObject[] gArray, float T, float Tn)
     {
+        GameObject subMenu = subMenus[index]; // index changes when another menu opens during the fade
         int n = gArray.Length;
         float Ti = (T - Tn) / n;
         float t = 0f; // Elapsed time
@@ -161,10 +162,10 @@ public class MenuSystem : MonoBehaviour
         bool sel = true;
         while (t < T)
         {
-            if (subMenus[index].GetComponentInChildren<Selectable>() != null & sel)
+            if (subMenu.GetComponentInChildren<Selectable>() != null & sel)
             {
                 sel = false;
-                subMenus[index].GetComponentInChildren<Selectable>().Select();
+                subMenu.GetComponentInChildren<Selectable>().Select();
             }
             float lp = t * _Tn;
             for (int i = 0; i < n; i++)
@@ -262,6 +263,7 @@ public class MenuSystem : MonoBehaviour
 
     private IEnumerator AnimateClose(GameObject[] gArray, float T, float Tn)
     {
+        GameObject subMenu = subMenus[index];
         int n = gArray.Length;
         float Ti = (T - Tn) / n;
         float t = 0f; // Elapsed time
@@ -400,7 +402,7 @@ public class MenuSystem : MonoBehaviour
             }
             yield return null;
         }
-        subMenus[index].SetActive(false);
+        subMenu.SetActive(false);
     }
 
     private ColorBlock ColorBlockLerp(ColorBlock cb, float limA, float limB, float lp)

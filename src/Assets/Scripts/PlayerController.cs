@@ -77,10 +77,8 @@ public class PlayerController : MonoBehaviour
     // Runs once per death: the player is put away until SpawnManager.PlayerRespawn activates it
     void DeathHandler()
     {
-        if (GameManager.gameMode.playerLives > 0)
-        {
-            EventManagerScript.playerLives--;
-        }
+        // Counted down on every death: SpawnManager's deaths rules read the lives lost, infinite ones too
+        EventManagerScript.playerLives--;
         EventManagerScript.deathCount++;
         GameManager.TriggerGameOver();
         FindObjectOfType<EventManagerScript>().RespawnPrompt();

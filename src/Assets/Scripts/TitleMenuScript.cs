@@ -12,7 +12,8 @@ public class TitleMenuScript : DemoScript
     {
         saveSystem = FindObjectOfType<SaveSystem>();
 
-        //list the default game modes first when game is launched
+        //list the default game modes first when game is launched, from the first one
+        saveSystem.saveData.modeIndex = 0;
         ChangeGameModeSelectorData(false);
     }
 
@@ -41,8 +42,10 @@ public class TitleMenuScript : DemoScript
     }
 
     //true: custom modes, false: default modes; "Nothing here..." when there are none
+    //the same list reloaded keeps its chosen entry, the other list starts at the first
     public new void ChangeGameModeSelectorData(bool val)
     {
+        int index = saveSystem.saveData.modeType == (val ? 1 : 0) ? saveSystem.saveData.modeIndex : 0;
         List<GameMode> modes = val ? saveSystem.LoadAllCustomModes() : saveSystem.LoadAllDefaultModes();
         saveSystem.saveData.modeType = val ? 1 : 0;
 
@@ -61,8 +64,10 @@ public class TitleMenuScript : DemoScript
         modeSelector.ClearOptions();
         modeSelector.AddOptions(dataToLoad);
 
-        //select the first entry (ClearOptions set the value to 0) and reset description
-        SelectMode(0);
+        //select the entry, within the list (ClearOptions set the value to 0), and reset description
+        index = Mathf.Min(index, dataToLoad.Count - 1);
+        modeSelector.value = index;
+        SelectMode(index);
     }
 
     /// <summary>

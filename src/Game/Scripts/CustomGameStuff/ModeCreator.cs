@@ -283,7 +283,7 @@ public class ModeCreator : MonoBehaviour
     public void GetAllProperties(GameMode mode)
     {
         GetValuesFromMode(mode);
-        if (saveSystem.currentGameMode != null)
+        if (mode != null)
         {
             reloadingFlag = true;
             modeNameField.text = modeName;
