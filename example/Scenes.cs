@@ -18,6 +18,7 @@ public static class Scenes
     public static Material[] materials;
     public static Material skybox;
     public static List<AudioClip> clips;
+    public static AudioMixer mixer;
     public static readonly List<GameObject> panels = new List<GameObject>();
 
     static readonly string[] actionNames = { "Move", "Aim", "Fire", "Melee", "Teleport", "Respawn", "Pause" };
@@ -34,7 +35,7 @@ public static class Scenes
             Host.scenes[i] = Level;
     }
 
-    // What Unity keeps as assets across scenes: the input actions, materials and clips
+    // What Unity keeps as assets across scenes: the input actions, materials, clips and the mixer
     static void BuildAssets()
     {
         InputActionMap map = new InputActionMap("Player");
@@ -53,6 +54,9 @@ public static class Scenes
         materials = Enumerable.Range(0, 13).Select(i => new Material(standard) { name = "Material " + i }).ToArray();
         skybox = new Material(new Shader("Skybox/Procedural", "_SkyTint"));
         clips = Enumerable.Range(1, 3).Select(i => AudioClip.Create("Track " + i, 44100 * 20, 1, 44100, false)).ToList();
+        mixer = new AudioMixer();
+        mixer.SetFloat("MusicVol", 0);
+        mixer.SetFloat("SFXVol", 0);
     }
 
     static T Add<T>(string name, Transform parent = null) where T : Component
@@ -86,9 +90,7 @@ public static class Scenes
     static SoundControl Sound()
     {
         SoundControl sc = Add<SoundControl>("Sound");
-        sc.audioMixer = new AudioMixer();
-        sc.audioMixer.SetFloat("MusicVol", 0);
-        sc.audioMixer.SetFloat("SFXVol", 0);
+        sc.audioMixer = mixer;
         sc.MusicPlayer = sc.gameObject.AddComponent<AudioSource>();
         sc.audioClips = new List<AudioClip>(clips);
         return sc;
@@ -377,12 +379,14 @@ public static class Scenes
         em.pauseMenu.AddComponent<CanvasGroup>();
         em.WinUI = Watch(Ui.Panel("Win", canvas));
         em.gameOverUI = Watch(Ui.Panel("Game Over", canvas));
+        // Retry is for the win and game-over screens; the pause menu resumes with the Pause input
         foreach (GameObject menu in new[] { em.pauseMenu, em.WinUI, em.gameOverUI })
         {
-            Ui.Button("Retry", menu.transform, em.Retry);
+            if (menu != em.pauseMenu)
+                Ui.Button("Retry", menu.transform, em.Retry);
             Ui.Button("Main Menu", menu.transform, em.ReturnToMainMenu);
         }
-        em.respawnPrompt = Message("Respawn Prompt", canvas, 0);
+        em.respawnPrompt = Message("Respawn Prompt", canvas, 2);
 
         // Pools: enemies in the order the modes use them, bullets, effects, sounds
         EnemyPool pool = Add<EnemyPool>("Enemy Pool");

@@ -288,8 +288,8 @@ public class LevelTests : GameTest
         Assert.Equal(Vector3.zero, player.position);
         Assert.Equal("Bullets: 7", Hud("Rounds"));
 
-        // The prompt stays until Retry puts it away
-        Do("press <Keyboard>/escape", "wait 0.4", "click Retry");
+        // The prompt hides itself as the player plays on
+        Do("wait 2");
         Assert.False(Find<EventManagerScript>().respawnPrompt.box.activeSelf);
     }
 
@@ -394,6 +394,7 @@ public class LevelTests : GameTest
         Assert.Equal(0, Time.timeScale);
         Assert.Equal("00 : 01", Hud("Time"));
         Assert.Equal(at, player.position);
+        Assert.Throws<System.ArgumentException>(() => Do("click Retry"));   // not on the pause menu: Pause resumes
         Do("press <Keyboard>/escape", "wait 0.5");
         Assert.True(Saw("[Pause Menu closes]"));
         Assert.Equal(1, Time.timeScale);

@@ -318,6 +318,13 @@ public class WorldTests : GameTest
         Do("slide Music Volume -20");
         Assert.Equal(-20, sound.GetMusicVol());
         Assert.Equal(-30, sound.GetSFXVol());
+
+        // One mixer for all scenes: the values carry over into a level and back
+        Do("click Back", "wait 0.6");
+        Play("One Shot");
+        Assert.Equal(-20, Find<SoundControl>().GetMusicVol());
+        Do("press <Keyboard>/escape", "click Main Menu", "wait 1.5", "click Options", "wait 1");
+        Assert.Equal((-20f, -30f), (Shown<Slider>("Music Volume").value, Shown<Slider>("SFX Volume").value));
     }
 
     [Fact]
