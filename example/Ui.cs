@@ -74,7 +74,8 @@ public static class Ui
     public static InputField Field(string name, Transform parent, string text, UnityAction<string> onChange = null)
     {
         InputField f = Node(name, parent, typeof(Image)).AddComponent<InputField>();
-        Label("Text", f.transform, name);
+        Label("Placeholder", f.transform, name);
+        f.textComponent = Label(name + " Text", f.transform, text);
         f.text = text;
         if (onChange != null)
             UnityEventTools.AddPersistentListener(f.onValueChanged, onChange);

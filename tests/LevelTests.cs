@@ -69,12 +69,17 @@ public class LevelTests : GameTest
         Assert.True(Saw("[Win opens]"));
 
         // Retry brings the enemy back; walking into it loses the only life
-        Do("wait 2", "click Retry", "wait 0.6");
+        Do("wait 2", "click Retry", "wait 1.2");
         Assert.True(Saw("[Win closes]"));
         Place(Active("Chaser").Single(), 1.5f);
         Do("hold <Keyboard>/d", "wait 0.3", "release <Keyboard>/d", "wait 0.1");
         Assert.True(Saw("[Game Over opens]"));
         Assert.True(GameManager.gameOver);
+
+        // Retry from the game over: the crosshair back, the clock from zero
+        Do("click Retry", "wait 0.9");
+        Assert.True(Find<EventManagerScript>().crosshair.gameObject.activeSelf);
+        Assert.Equal("00 : 00", Hud("Time"));
     }
 
     [Fact]
@@ -304,6 +309,7 @@ public class LevelTests : GameTest
 
         // Hold to fire: a shot every interval while held, each one a bullet less
         Play("Zombies");
+        Assert.Equal(Counts().Sum(), EnemyPool.activeCount);   // none left over from Cat Mode
         Do("mouse 1400 540", "hold <Mouse>/leftButton", "wait 0.5", "release <Mouse>/leftButton");
         Assert.NotEmpty(Bullets("PlayerPellet"));
         Assert.InRange(30 - int.Parse(Hud("Rounds").Substring("Bullets: ".Length)), 3, 6);
@@ -429,5 +435,17 @@ public class LevelTests : GameTest
         Assert.Contains(fx, f => f.name == "Bullet Explosion(Clone)" && f.isPlaying && Mathf.Abs(f.transform.position.x - 3.5f) < 0.5f);
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip.name == "Hit" && s.isPlaying
             && Mathf.Abs(s.transform.position.x - 3.5f) < 0.5f);
+
+        // Two of each asked for in one frame: each plays as and where it was asked
+        Vector3 a = new Vector3(-2, 0, 2), b = new Vector3(2, 0, -2);
+        Find<ParticleFxPool>().triggerFX(a, 0);
+        Find<ParticleFxPool>().triggerFX(b, 1);
+        Find<SoundFxPool>().triggerFX(a, 0);
+        Find<SoundFxPool>().triggerFX(b, 1);
+        Do("wait 0.1");
+        Assert.Contains(fx, f => f.name == "Explosion(Clone)" && f.isPlaying && f.transform.position == a);
+        Assert.Contains(fx, f => f.name == "Bullet Explosion(Clone)" && f.isPlaying && f.transform.position == b);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip.name == "Explosion" && s.isPlaying && s.transform.position == a);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip.name == "Hit" && s.isPlaying && s.transform.position == b);
     }
 }

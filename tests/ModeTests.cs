@@ -96,15 +96,40 @@ public class ModeTests : GameTest
         Assert.Equal(new[] { "a", "--", "b", "c", "d" }, records.timeDates[0]);
         Assert.Equal(new[] { 8 }, records.highScoreList[1]);
 
-        // overwriteDefaults resets the default modes themselves, records stay
-        Host.Reset();
-        Scenes.Register(false);
-        SceneManager.LoadScene(0);
-        Find<SaveSystem>().overwriteDefaults = true;
-        Commands.Frames(0.6f);
+        // overwriteDefaults resets the default modes themselves, records stay with their modes
+        void Overwrite()
+        {
+            Host.Reset();
+            Scenes.Register(false);
+            SceneManager.LoadScene(0);
+            Find<SaveSystem>().overwriteDefaults = true;
+            Commands.Frames(0.6f);
+        }
+        Overwrite();
         Assert.Equal(defaults, Names(0));
         Assert.Equal(1, Modes(0)[0].playerLives);
         Assert.Equal(new[] { 5, 0, 2, 3, 4 }, Records().highScoreList[0]);
+
+        // Stored in another order: the records follow their modes into the defaults' order
+        List<GameMode> custom = Modes(1), reversed = Modes(0);
+        reversed.Reverse();
+        SaveSystem.SaveToBinaryFile(ModesFile, reversed, append: false);
+        SaveSystem.SaveToBinaryFile(ModesFile, custom);
+        records = Records();
+        records.highScoreList[0].Reverse();
+        SaveSystem.SaveToBinaryFile(SaveFile, records, append: false);
+        Overwrite();
+        Assert.Equal(defaults, Names(0));
+        Assert.Equal(new[] { 5, 0, 2, 3, 4 }, Records().highScoreList[0]);
+    }
+
+    [Fact]
+    public void SaveFilesGiveBackOnlyTheTypesTheGameSaves()
+    {
+        // Another program's object in the modes file is refused, not built
+        Title();
+        SaveSystem.SaveToBinaryFile(ModesFile, new System.Text.StringBuilder("not a mode"), append: false);
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Modes(0));
     }
 
     [Fact]
@@ -238,6 +263,7 @@ public class ModeTests : GameTest
         Do("type Mode Name Scratch", "type Mode Description Scratch", "type Lives 8",
             "click Infinite Ammo", "click Slash", "click Back", "wait 0.6", "click Custom Modes", "wait 0.6", "click Edit", "wait 0.1");
         Assert.Equal("Spread", Shown<InputField>("Mode Name").text);
+        Assert.Equal("Spread", Shown<Text>("Mode Name Text").text);   // the field shows its value
         Assert.Equal("Wide", Shown<InputField>("Mode Description").text);
         Assert.Equal("3", Shown<InputField>("Lives").text);
         Assert.Equal(2, Shown<Dropdown>("Level").value);

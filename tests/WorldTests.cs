@@ -54,7 +54,6 @@ public class WorldTests : GameTest
                 Assert.False(start[i]);
 
         // The same seed gives the same map; Finalize destroys the empty cells
-        map.useRefine = false;
         map.RegenerateMap();
         Assert.Equal(start, Cover(map));
         map.FinalizeMap();
@@ -127,6 +126,16 @@ public class WorldTests : GameTest
         Find<PlayerController>().gameObject.SetActive(false);
         Do("wait 1.2");
         Assert.Equal(-1, lift.transform.position.y, 2);
+
+        // A tagged box destroyed inside counts as gone too
+        GameObject box = new GameObject("Box", typeof(BoxCollider), typeof(Rigidbody)) { tag = "Player" };
+        box.GetComponent<Rigidbody>().isKinematic = true;
+        box.transform.position = new Vector3(3, 0, 0);
+        Do("wait 1.2");
+        Assert.Equal(0, lift.transform.position.y, 2);
+        UnityEngine.Object.Destroy(box);
+        Do("wait 1.2");
+        Assert.Equal(-1, lift.transform.position.y, 2);
     }
 
     [Fact]
@@ -159,6 +168,8 @@ public class WorldTests : GameTest
     public void SubMenusFadeInStaggeredAndCloseBackToTheirButton()
     {
         Title();
+        // A panel with an image and no text fades with the rest
+        Ui.Node("Divider", Scenes.panels.Find(p => p.name == "Options Menu").transform, typeof(Image));
         Do("click Options", "wait 0.1");
         Text first = Shown<Text>("Add Style Text"), later = Shown<Text>("Scan Text");
         Assert.True(first.color.a > later.color.a + 0.05f && later.color.a > 0);

@@ -26,7 +26,7 @@ public class AudioScanner : MonoBehaviour
         audioClips.Clear();
         for (int i = 0; i < fis.Length; i++)
         {
-            UnityWebRequest webreq = UnityWebRequestMultimedia.GetAudioClip(fis[i].FullName, AudioType.MPEG);
+            using UnityWebRequest webreq = UnityWebRequestMultimedia.GetAudioClip(fis[i].FullName, AudioType.MPEG);
 
             yield return webreq.Send();
 

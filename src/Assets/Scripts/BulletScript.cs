@@ -51,7 +51,7 @@ public class BulletScript : MonoBehaviour
             other.GetComponent<EnemyScript>().isAlive=false;
             gameObject.SetActive(false);
         }
-        else if(other.tag == "Boss")
+        else if(other.tag == "Boss" && gameObject.tag == "PlayerPellet")
         {
             other.GetComponent<EnemyBoss>().TakeDamage(4);
             fxPool.triggerFX(transform.position, 1);

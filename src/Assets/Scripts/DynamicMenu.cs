@@ -158,6 +158,8 @@ public class MenuSystem : MonoBehaviour
                 types.Add(5);
             else if (g.tag == "RebindUI")
                 types.Add(8);
+            else
+                types.Add(-1); // None: shown as it is
         }
         bool sel = true;
         while (t < T)
@@ -205,7 +207,8 @@ public class MenuSystem : MonoBehaviour
                         bg = gArray[i].GetComponent<Image>();
                         text = gArray[i].GetComponentInChildren<Text>();
                         ImageLerp(bg, 0f, 0.25f, a);
-                        TextLerp(text, 0f, 1f, a);
+                        if (text != null)
+                            TextLerp(text, 0f, 1f, a);
                         break;
                     case 4:
                         text = gArray[i].GetComponent<Text>();
@@ -301,6 +304,8 @@ public class MenuSystem : MonoBehaviour
                 types.Add(5);
             else if (g.tag == "RebindUI")
                 types.Add(8);
+            else
+                types.Add(-1); // None: shown as it is
         }
         for (t = 0; t <= T + Time.deltaTime; t += Time.deltaTime)
         {
@@ -350,7 +355,8 @@ public class MenuSystem : MonoBehaviour
                             bg = gArray[i].GetComponent<Image>();
                             text = gArray[i].GetComponentInChildren<Text>();
                             ImageLerp(bg, 0.25f, 0f, a);
-                            TextLerp(text, 1f, 0f, a);
+                            if (text != null)
+                                TextLerp(text, 1f, 0f, a);
                             break;
                         case 4:
                             text = gArray[i].GetComponent<Text>();

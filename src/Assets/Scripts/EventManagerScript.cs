@@ -44,6 +44,7 @@ public class EventManagerScript : MonoBehaviour
 
     private float timer2;
     private bool flag;
+    private Coroutine pauseFade;    // The pause menu's running fade, stopped when Pause comes again
 
     private void Start()
     {
@@ -85,7 +86,7 @@ public class EventManagerScript : MonoBehaviour
         saveSystem = FindObjectOfType<SaveSystem>();
         ep = FindObjectOfType<EnemyPool>();
 
-        StartCoroutine(Pause(false));
+        pauseFade = StartCoroutine(Pause(false));
         StartCoroutine(Win(false));
         flag = false;
 
@@ -199,7 +200,9 @@ public class EventManagerScript : MonoBehaviour
         {
             isGamePaused = !isGamePaused;
 
-            StartCoroutine(Pause(isGamePaused));
+            if (pauseFade != null)
+                StopCoroutine(pauseFade);
+            pauseFade = StartCoroutine(Pause(isGamePaused));
         }
     }
 
@@ -220,9 +223,12 @@ public class EventManagerScript : MonoBehaviour
         respawnPrompt.Hide();
 
         Cursor.visible = false;
+        crosshair.gameObject.SetActive(true);
         flag = false;
 
         score = 0;
+        timer2 = 0;                // timeScore is reset by PlayerRespawn
+        timeUI.text = "00 : 00";
 
         if (sm == null)
         {

@@ -48,6 +48,7 @@ public class Testing : MonoBehaviour
         grid = new GameObject[width, width];
 
         noiseMap = GetNoiseMap(width, noisePct, seed);
+        if (useRefine) Refine();
         GameObject realPlane = Instantiate(plane, new Vector3(0, -0.5f, 0), Quaternion.identity, parent.transform);
         realPlane.transform.localScale = new Vector3(1, 1, 1) * (float)width/10;
         realPlane.name = "Ground";
@@ -63,7 +64,7 @@ public class Testing : MonoBehaviour
                  * of potential placements into the same location.
                  */
 
-                GameObject imprint = Instantiate(mesh, new Vector3(col + 0.5f - width/2, 0, row + 0.5f - width/2), Quaternion.identity, parent.transform);
+                GameObject imprint = Instantiate(mesh, new Vector3(col + 0.5f - width/2f, 0, row + 0.5f - width/2f), Quaternion.identity, parent.transform);
 
                 imprint.GetComponent<MeshRenderer>().material = this.mat;
 
@@ -74,25 +75,25 @@ public class Testing : MonoBehaviour
                 grid[row, col] = imprint;
             }
         }
-        GameObject wallNorth = Instantiate(mesh, new Vector3(0, 0, width / 2 + 0.5f + wallOffset), Quaternion.identity, parent.transform);
+        GameObject wallNorth = Instantiate(mesh, new Vector3(0, 0, width / 2f + 0.5f + wallOffset), Quaternion.identity, parent.transform);
         wallNorth.transform.localScale = new Vector3(width + (wallOffset*2 + 1) * 2, 1, wallOffset * 2 + 1);
         wallNorth.GetComponent<MeshRenderer>().material = this.mat;
         wallNorth.name = "Wall_N";
         wallNorth.tag = "Wall";
 
-        GameObject wallSouth = Instantiate(mesh, new Vector3(0, 0, -(width / 2 + 0.5f + wallOffset)), Quaternion.identity, parent.transform);
+        GameObject wallSouth = Instantiate(mesh, new Vector3(0, 0, -(width / 2f + 0.5f + wallOffset)), Quaternion.identity, parent.transform);
         wallSouth.transform.localScale = new Vector3(width + (wallOffset * 2 + 1) * 2, 1, wallOffset * 2 + 1);
         wallSouth.GetComponent<MeshRenderer>().material = this.mat;
         wallSouth.name = "Wall_S";
         wallSouth.tag = "Wall";
 
-        GameObject wallEast = Instantiate(mesh, new Vector3(width/2 + 0.5f + wallOffset, 0, 0), Quaternion.identity, parent.transform);
+        GameObject wallEast = Instantiate(mesh, new Vector3(width/2f + 0.5f + wallOffset, 0, 0), Quaternion.identity, parent.transform);
         wallEast.transform.localScale = new Vector3(wallOffset*2 + 1, 1, width);
         wallEast.GetComponent<MeshRenderer>().material = this.mat;
         wallEast.name = "Wall_E";
         wallEast.tag = "Wall";
 
-        GameObject wallWest = Instantiate(mesh, new Vector3(-(width / 2 + 0.5f + wallOffset), 0, 0), Quaternion.identity, parent.transform);
+        GameObject wallWest = Instantiate(mesh, new Vector3(-(width / 2f + 0.5f + wallOffset), 0, 0), Quaternion.identity, parent.transform);
         wallWest.transform.localScale = new Vector3(wallOffset * 2 + 1, 1, width);
         wallWest.GetComponent<MeshRenderer>().material = this.mat;
         wallWest.name = "Wall_W";
@@ -116,7 +117,7 @@ public class Testing : MonoBehaviour
 
 
 
-                Vector2 c = new Vector2(x + 0.5f - width / 2, y + 0.5f - width / 2);
+                Vector2 c = new Vector2(x + 0.5f - width / 2f, y + 0.5f - width / 2f);
                 float dist = c.magnitude / width;
 
                 float value = Random.Range(0f + 0.0f, 1f + 0.0f); // Configure the cover percentage ranges

@@ -71,6 +71,9 @@ namespace UnityEngine
         // Empties the world and the stand-in's state
         public static void Reset()
         {
+            // What the last world held is gone, as when the game quits: references to it equal null
+            foreach (Object o in objects.Concat<Object>(components))
+                o.destroyed = true;
             objects.Clear();
             components.Clear();
             destroyQueue.Clear();

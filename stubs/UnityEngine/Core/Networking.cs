@@ -7,7 +7,7 @@ using NLayer;
 namespace UnityEngine.Networking
 {
     // Reads the file at url (a path or a file:// URI) at once when sent
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public string url;
         public DownloadHandler downloadHandler;
@@ -41,6 +41,12 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation Send()
         {
             return SendWebRequest();
+        }
+
+        // Lets go of the handler and the data it holds
+        public void Dispose()
+        {
+            downloadHandler = null;
         }
     }
 

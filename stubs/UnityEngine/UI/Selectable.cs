@@ -249,6 +249,7 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
+        public Text textComponent;
         [SerializeField] string m_Text = "";
 
         public string text
@@ -260,6 +261,8 @@ namespace UnityEngine.UI
                 if (v == m_Text)
                     return;
                 m_Text = v;
+                if (textComponent != null)
+                    textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }

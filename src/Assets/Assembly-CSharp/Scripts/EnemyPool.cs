@@ -25,6 +25,7 @@ public class EnemyPool : MonoBehaviour
         else
         {
             count = 0;
+            activeCount = 0;
             switch (GameManager.gameMode.numEnemies)
             {
                 case -1:
@@ -147,7 +148,7 @@ public class EnemyPool : MonoBehaviour
                     }
                     for (int i = 0; i < copy.Length; i++)
                     {
-                        copy[i] = (int)(maxEnemies * (float)copy[i] / sum);
+                        copy[i] = sum == 0 ? 0 : (int)(maxEnemies * (float)copy[i] / sum);
                     }
                     copy.CopyTo(typeMax, 0);
                 }
@@ -170,7 +171,7 @@ public class EnemyPool : MonoBehaviour
                     {
                         if (i != index)
                         {
-                            copy[i] = (int)(ratio * maxEnemies * copy[i] / sum);
+                            copy[i] = sum == 0 ? 0 : (int)(ratio * maxEnemies * copy[i] / sum);
                         }
                             
                     }

@@ -8,8 +8,8 @@ public class ParticleFxPool : MonoBehaviour
     public ParticleSystem bulletExplosionFxPrefab;    //Prefab for player's bullets explosion effect
     public int maxBulletExplosionFx = 3;              //Amount of active bullet explosion particles allowed at a time
     private int trigger;                              //Created to read and execute more than one spawn calls at a frame
-    private int index;                                //Effect prefab index
-    private Vector3 positionToSpawn;                  //Spawn position
+    private Queue<int> index = new Queue<int>();                     //Effect prefab index, one a spawn call
+    private Queue<Vector3> positionToSpawn = new Queue<Vector3>();   //Spawn position, one a spawn call
     Queue<ParticleSystem> explosionFxQueue;           //Queues storing prefabs
     Queue<ParticleSystem> bulletExplosionFxQueue;     //Queues storing prefabs
 
@@ -38,7 +38,7 @@ public class ParticleFxPool : MonoBehaviour
     {
         if (trigger > 0)
         {
-            SpawnPaticleFx(positionToSpawn, index);
+            SpawnPaticleFx(positionToSpawn.Dequeue(), index.Dequeue());
             trigger--;
         }
         else if (trigger < 0)
@@ -48,8 +48,8 @@ public class ParticleFxPool : MonoBehaviour
     public void triggerFX(Vector3 pos, int i)
     {
         trigger++;
-        positionToSpawn = pos;
-        index = i;
+        positionToSpawn.Enqueue(pos);
+        index.Enqueue(i);
     }
 
     private void SpawnPaticleFx(Vector3 pos, int index)

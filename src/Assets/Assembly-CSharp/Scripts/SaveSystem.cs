@@ -2,11 +2,12 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 public class SaveSystem : MonoBehaviour
 {
-    private SaveSystem instance;
+    private static SaveSystem instance;
     public bool overwriteDefaults;                            //Enable to overwrite currenht GameModes.bin file with defaults
     public SaveData saveData;
     public GameMode currentGameMode;
@@ -17,7 +18,6 @@ public class SaveSystem : MonoBehaviour
     void Start()
     {
         DontDestroyOnLoad(this);
-        instance = FindObjectOfType<SaveSystem>();
         if (instance != null && instance != this)
         {
             Destroy(this.gameObject);
@@ -30,6 +30,8 @@ public class SaveSystem : MonoBehaviour
         gameModePath = Application.persistentDataPath + "/GameModes.bin";        //File path for gameModes .bin file
         saveDataPath = Application.persistentDataPath + "/SaveData.bin";         //File path for save data .bin file
         colorDataPath = Application.streamingAssetsPath + "/ColorData.bin";      //Color file in the StreamingAssets folder  
+        if (instance != this)
+            return;                                              //A copy destroyed above keeps its paths for the scene's references, and writes nothing
 
         GenerateDefaultModesFile();
         GenerateSaveFile();
@@ -61,8 +63,9 @@ public class SaveSystem : MonoBehaviour
         //Attempts to deserialize the object in index place
         try
 		{
-			StreamReader readStream = new StreamReader(path);
+			using StreamReader readStream = new StreamReader(path);
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new SavedTypesBinder();                  //Reads only the types the game saves
 			int linecount = 0;
 
 			while (!readStream.EndOfStream)
@@ -138,6 +141,12 @@ public class SaveSystem : MonoBehaviour
 
         if (overwriteDefaults == true)
         {
+            //Records follow their modes by name into the defaults' order, zeroed for a mode not stored before
+            List<int> storedIndex = GetDefaultGameModes().ConvertAll(mode => modeList[0].FindIndex(m => m.name == mode.name));
+            edits.highScoreList[0] = storedIndex.ConvertAll(i => i < 0 ? 0 : edits.highScoreList[0][i]);
+            edits.bestTimeList[0] = storedIndex.ConvertAll(i => i < 0 ? 0 : edits.bestTimeList[0][i]);
+            edits.scoreDates[0] = storedIndex.ConvertAll(i => i < 0 ? "--" : edits.scoreDates[0][i]);
+            edits.timeDates[0] = storedIndex.ConvertAll(i => i < 0 ? "--" : edits.timeDates[0][i]);
             modeList[0].Clear();
             modeList[0] = GetDefaultGameModes();
         }
@@ -387,6 +396,21 @@ public class SaveSystem : MonoBehaviour
         public int currentHighScore;                     //High Score of the last session.      
         public int currentBestTime;
         public string lastSessionDate;                 //Date of the last session.
+    }
+
+    //Resolves only the types the game saves in its files, and refuses any other
+    private class SavedTypesBinder : SerializationBinder
+    {
+        static readonly Type[] savedTypes = { typeof(List<GameMode>), typeof(GameMode), typeof(SaveData), typeof(List<int>), typeof(List<string>),
+                                              typeof(List<Style>), typeof(Style), typeof(List<SerializableColor>), typeof(SerializableColor) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(savedTypes, type) < 0)
+                throw new SerializationException("Not a saved type: " + typeName);
+            return type;
+        }
     }
 
     //Store the list of styles in the color data file

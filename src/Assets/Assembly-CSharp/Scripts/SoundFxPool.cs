@@ -8,13 +8,13 @@ public class SoundFxPool : MonoBehaviour
     public int maxPrefabs = 5;                  //Amount of audio source components allowed at a time
 
     private int trigger;                        //Created to read and execute more than one spawn calls at a frame
-    private int typeIndex;                      //Index for audio source prefab
-    private Vector3 positionToSpawn;            //Spawn position for audio source
+    private Queue<int> typeIndex = new Queue<int>();                 //Index for audio source prefab, one a spawn call
+    private Queue<Vector3> positionToSpawn = new Queue<Vector3>();   //Spawn position for audio source, one a spawn call
     List<Queue<AudioSource>> queueList;
 
     void Start()
     {
-        trigger = 0; typeIndex = 0;
+        trigger = 0; typeIndex.Clear(); positionToSpawn.Clear();
         queueList = new List<Queue<AudioSource>>();
         for (int i = 0; i < audioPrefabs.Length; i++)
         {
@@ -31,7 +31,7 @@ public class SoundFxPool : MonoBehaviour
     {
         if (trigger > 0)
         {
-            SpawnAudioFx(positionToSpawn, typeIndex);
+            SpawnAudioFx(positionToSpawn.Dequeue(), typeIndex.Dequeue());
             trigger--;
         }
         else if (trigger < 0)
@@ -41,8 +41,8 @@ public class SoundFxPool : MonoBehaviour
     public void triggerFX(Vector3 pos, int type)
     {
         trigger++;
-        positionToSpawn = pos;
-        typeIndex = type;
+        positionToSpawn.Enqueue(pos);
+        typeIndex.Enqueue(type);
     }
 
     private void SpawnAudioFx(Vector3 pos, int type)

@@ -35,9 +35,9 @@ public class ShootingEnemies : EnemyScript
             {
                 timer2 = 0;
                 Vector3 localDir = target.position - transform.position;
-                localDir.x += Random.Range(-1, 1);
+                localDir.x += Random.Range(-1, 2);
                 localDir.y = 0;
-                localDir.z += Random.Range(-1, 1);
+                localDir.z += Random.Range(-1, 2);
                 localDir.Normalize();
                 bulletPool.SpawnBulletFromPool(transform.position + localDir, Quaternion.LookRotation(localDir), "EnemyPellet");
             }

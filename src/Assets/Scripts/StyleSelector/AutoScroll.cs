@@ -21,7 +21,7 @@ public class AutoScroll : MonoBehaviour
     {
         len = dropdown.options.Count - 1;
         int index = GetSelectedOptionIndex();
-        float div = (float)index / len;
+        float div = len > 0 ? (float)index / len : 0;
         
         if (index != -1)
         {

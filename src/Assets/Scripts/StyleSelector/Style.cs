@@ -31,7 +31,7 @@ public struct Style
         colors = new List<SerializableColor>();
         for (int i = 0; i < cap; i++)
         {
-            colors.Add(new SerializableColor());
+            colors.Add(new SerializableColor(_emission: true));
         }
     }
 }

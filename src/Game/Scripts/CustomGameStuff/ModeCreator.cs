@@ -136,8 +136,8 @@ public class ModeCreator : MonoBehaviour
             ammoRefill = refill.isOn;
             holdToShoot = hts.isOn;
 
-            numLives = (!infiniteLives && !string.IsNullOrEmpty(livesInput.text)) ? int.Parse(livesInput.text) : numLives;
-            numBullets = (!infiniteAmmo && !string.IsNullOrEmpty(roundsInput.text)) ? int.Parse(roundsInput.text) : numBullets;
+            numLives = (!infiniteLives && int.TryParse(livesInput.text, out int lives)) ? lives : numLives;
+            numBullets = (!infiniteAmmo && int.TryParse(roundsInput.text, out int bullets)) ? bullets : numBullets;
         }
     }
 
@@ -151,7 +151,7 @@ public class ModeCreator : MonoBehaviour
             }
             else if (category == "Type")
             {
-                groupNumEnemies = (!string.IsNullOrEmpty(numGroupEnemies.text)) ? int.Parse(numGroupEnemies.text) : groupNumEnemies;
+                groupNumEnemies = int.TryParse(numGroupEnemies.text, out int groupSize) ? groupSize : groupNumEnemies;
                 enemyPrefabType = enemyTypeDD.value;
                 enemyNavType = followPlayer.isOn ? 0 : 1;
                 enemyMoveSpeed = (int)enemySpeedSlider.value;
@@ -177,10 +177,10 @@ public class ModeCreator : MonoBehaviour
                 SpawnMode |= afterCheck.isOn ? 1 : 0;
                 SpawnMode |= untilCheck.isOn ? 2 : 0;
                 SpawnMode |= probCheck.isOn ? 4 : 0;
-                Every = (!string.IsNullOrEmpty(everyField.text)) ? int.Parse(everyField.text) : Every;
-                After = (!string.IsNullOrEmpty(afterField.text)) ? int.Parse(afterField.text) : After;
+                Every = int.TryParse(everyField.text, out int every) ? every : Every;
+                After = int.TryParse(afterField.text, out int after) ? after : After;
                 tAfter = afterDD.value;
-                Until = (!string.IsNullOrEmpty(untilField.text)) ? int.Parse(untilField.text) : Until;
+                Until = int.TryParse(untilField.text, out int until) ? until : Until;
                 tUntil = untilDD.value;
                 prob = probCheck.isOn ? spawnProbSlider.value : 1;
             }

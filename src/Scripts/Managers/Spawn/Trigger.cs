@@ -106,7 +106,7 @@ public class Trigger : MonoBehaviour
 
             for (int i = 0; i < size; i++) {
                 
-                if (!inside[i].gameObject.activeSelf) {
+                if (inside[i] == null || !inside[i].gameObject.activeSelf) {
                     // object got destroyed (probably) //remove it from insides
                     inside.RemoveAt(i);
                     i--;
