@@ -12,8 +12,8 @@ public class AutoScroll : MonoBehaviour
         dropdown = GetComponent<Dropdown>();
         len = dropdown.options.Count - 1;
 
-        GameObject soh = transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).gameObject;
-        soh.AddComponent<SelectHandler>().autoScrollScript = this;
+        GameObject templateItem = transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).gameObject;
+        templateItem.AddComponent<SelectHandler>().autoScrollScript = this;
         
     }
 
