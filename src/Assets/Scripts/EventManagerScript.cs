@@ -210,7 +210,7 @@ public class EventManagerScript : MonoBehaviour
     {
         if (playerLives != 0)
         {
-            InputAction IA = (InputAction)iars[iars.Length - 1];
+            InputAction IA = iars[iars.Length - 1];
             string txt = "Press '" + IA.GetBindingDisplayString(0) + " / " + IA.GetBindingDisplayString(1) + "' (Gamepad) to Respawn";
 
             respawnPrompt.Show(txt);

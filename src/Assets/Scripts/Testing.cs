@@ -120,7 +120,7 @@ public class Testing : MonoBehaviour
                 Vector2 c = new Vector2(x + 0.5f - width / 2f, y + 0.5f - width / 2f);
                 float dist = c.magnitude / width;
 
-                float value = Random.Range(0f + 0.0f, 1f + 0.0f); // Configure the cover percentage ranges
+                float value = Random.Range(0f, 1f); // Configure the cover percentage ranges
 
                 if (useGradation)
                 {

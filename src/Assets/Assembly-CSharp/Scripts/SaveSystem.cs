@@ -293,7 +293,7 @@ public class SaveSystem : MonoBehaviour
         //Creates a new save file, if an exception was thrown, i.e. a save file does not exist already. 
         catch (FileNotFoundException)
         {
-            int defaultCount = LoadAllDefaultModes().ToArray().Length;
+            int defaultCount = LoadAllDefaultModes().Count;
 
             saveData = new SaveData();
             saveData.highScoreList = new List<int>[2];
@@ -317,7 +317,7 @@ public class SaveSystem : MonoBehaviour
 
             if (LoadAllCustomModes() != null)
             {
-                int CustomCount = LoadAllCustomModes().ToArray().Length;
+                int CustomCount = LoadAllCustomModes().Count;
 
                 saveData.highScoreList[1] = new List<int>();
                 saveData.bestTimeList[1] = new List<int>();
@@ -422,8 +422,7 @@ public class SaveSystem : MonoBehaviour
     //Use this as the list, do not attempt to edit this to change anything, if necessary, use SaveStyles
     public List<Style> LoadStyles()
     {
-        List<Style> savedStyles = new List<Style>();
-        savedStyles = LoadFromBinaryFile<List<Style>>(colorDataPath, 0);
+        List<Style> savedStyles = LoadFromBinaryFile<List<Style>>(colorDataPath, 0);
         if (savedStyles != null)
             return savedStyles;
         else return null;

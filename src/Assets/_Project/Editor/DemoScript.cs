@@ -140,14 +140,12 @@ public class DemoScript : MonoBehaviour
     }
 
     public void ToggleCreationScreen(bool on) {
-        bool active = on;
-
-        if (!active) {
+        if (!on) {
             Edit.Select();
         }
-        creationScreen.gameObject.SetActive(active);
+        creationScreen.gameObject.SetActive(on);
         
-        if (active) {
+        if (on) {
             if (saveAdd) {
                 StartCoroutine(WaitAFrame());
             }

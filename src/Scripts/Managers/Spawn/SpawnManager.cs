@@ -193,7 +193,6 @@ public class SpawnManager : MonoBehaviour
                 //Count Check for max enemies
                 if (EnemyPool.count < enemyPool.maxEnemies)
                 {
-                    int[] countArr = new int[GameManager.gameMode.enemyTypes.GetLength(0)];
                     if (enemyPool.countActive()[enemyType] < enemyPool.typeMax[enemyType])
                     {
                         Vector3 spawnPosition;
@@ -212,7 +211,6 @@ public class SpawnManager : MonoBehaviour
             else
             {
                 Debug.Log("[" + enemyType + "] Spawn system Log: Level 1");
-                int[] countArr = new int[GameManager.gameMode.enemyTypes.GetLength(0)];
                 enemyPool.countActive();
                 if (enemyPool.typeMax[enemyType] > 0)
                 {
