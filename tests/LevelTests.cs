@@ -184,8 +184,8 @@ public class LevelTests : GameTest
         Do("wait 0.6");
         Assert.True(Counts()[1] > 0);
 
-        // Fails on the first commit: the mice's after rule (still true) calls RecalculateTypeMax(true, 1),
-        // which shrinks the chasers back to 8 but leaves the mice at 0 (missing copy[index] = fullTypeMax[index])
+        // Each round the mice's after rule (still true) gives them back their share (copy[index] = fullTypeMax[index])
+        // and their until rule takes it away again, so the chasers end with all 20
         Assert.Equal(new[] { 20, 0 }, off);
     }
 

@@ -198,7 +198,7 @@ public class ModeTests : GameTest
         Assert.Equal(new[] { EventManagerScript.timeScore }, records.bestTimeList[1]);
         Assert.Equal(new[] { today }, records.timeDates[1]);
         Assert.Equal(new[] { 0, 0, 0, 0, 0 }, records.highScoreList[0]);
-        // Shows a slip in EventManagerScript.Update: the win is saved before highScore takes the last kill
+        // The last kill counts: highScore takes it before the win is saved
         Assert.Equal(new[] { 1 }, records.highScoreList[1]);
         Assert.Equal(new[] { today }, records.scoreDates[1]);
     }
